@@ -461,6 +461,9 @@ public class XUIManager : MonoBehaviour
 		else
 		{
 			levelSelectPanelIsOpaque = true;
+			// The canvas persists, so levels won since the start appear only if the grid is
+			// refreshed as it opens.
+			UpdateLevelSelectGrid ();
 			StartCoroutine (GenericCanvasGroupFadeIn (levelSelectionCanvasGroup, 1f, .75f));
 		}
 	}
@@ -483,7 +486,12 @@ public class XUIManager : MonoBehaviour
 
     //------------------------------------------------------------------------------------------------- <=> StoreFunction Start
     public void RateAppInGooglePlay()											// Sends player to Google Play Store Page
-	{	}
+	{
+		if (onAndroid == true)
+			Application.OpenURL (marketPlaceStoreAddress);
+		else
+			Application.OpenURL (regularURLStoreAddress);
+	}
 	//------------------------------------------------------------------------------------------------- <=> StoreFunction End
 
 
