@@ -14,10 +14,13 @@ namespace UnityEngine
         public static void RegisterResource(string path, Object asset) { Engine.resources[path] = asset; }
 
         // A prefab: its objects get no messages until they are instantiated.
-        public static GameObject Asset(string name)
+        public static GameObject Asset(string name, params Type[] components)
         {
-            GameObject go = new GameObject(name);
+            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
+            GameObject go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             go.isAsset = true;
+            foreach (Type t in components)
+                if (t != typeof(RectTransform)) go.AddComponent(t);
             return go;
         }
 
