@@ -157,15 +157,14 @@ public static class Scenes
         };
 
         // The inspector wiring of the Unity scene.
-        foreach (LevelIcons li in grid.GetComponentsInChildren<LevelIcons>(true))
-        {
-            LevelIcons icon = li;
-            icon.levelButton.onClick.AddListener(icon.OnClickLevelButton);
-        }
-        ui.ShopVideoBtn.GetComponent<Button>().onClick.AddListener(ui.watchVideoBtn);
-        ui.useVideoAdWatchButton.onClick.AddListener(ui.UseAdToBuyOneMoreChance);
-        ui.sFxVolumeSlider.onValueChanged.AddListener(v => { ui.OnSfxValueChanged(); ui.WriteSoundVolumeChangesToDisk(); });
-        ui.musicVolumeSlider.onValueChanged.AddListener(v => { ui.OnMusicValueChanged(); ui.WriteSoundVolumeChangesToDisk(); });
+        foreach (LevelIcons icon in grid.GetComponentsInChildren<LevelIcons>(true))
+            EngineHost.Listen(icon.levelButton.onClick, icon, "OnClickLevelButton");
+        EngineHost.Listen(ui.ShopVideoBtn.GetComponent<Button>().onClick, ui, "watchVideoBtn");
+        EngineHost.Listen(ui.useVideoAdWatchButton.onClick, ui, "UseAdToBuyOneMoreChance");
+        EngineHost.Listen(ui.sFxVolumeSlider.onValueChanged, ui, "OnSfxValueChanged");
+        EngineHost.Listen(ui.musicVolumeSlider.onValueChanged, ui, "OnMusicValueChanged");
+        foreach (Slider slider in new[] { ui.sFxVolumeSlider, ui.musicVolumeSlider })
+            EngineHost.Listen(slider.onValueChanged, ui, "WriteSoundVolumeChangesToDisk");
         return root;
     }
 
@@ -185,7 +184,7 @@ public static class Scenes
         window.alpha = 0f;
         window.interactable = window.blocksRaycasts = false;
         Texts(ps, window.gameObject, "purchaseWindowTitleText", "purchaseWindowMessageText", "purchaseWindowAmtText");
-        Child(window.gameObject, "closePurchaseWindowButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(ps.ClosePurchaseWindow);
+        EngineHost.Listen(Child(window.gameObject, "closePurchaseWindowButton", typeof(Button)).GetComponent<Button>().onClick, ps, "ClosePurchaseWindow");
 
         ps.templateSpawnLocParent = Child(ps.gameObject, "templateSpawnLocParent", typeof(RectTransform)).transform;
         ps.templateSpawnLoc = (RectTransform)Child(ps.templateSpawnLocParent.gameObject, "templateSpawnLoc", typeof(RectTransform)).transform;

@@ -82,9 +82,10 @@ public class ScreenFaderSingleton : MonoBehaviour
         }
         else if (atSettingsPanel)
         {
+            // The settings panel opens over the title, which stays up.
             atSettingsPanel = false;
+            backAtMenu = true;
             ui.FadeSettingsPanel();
-            ReturnToTitle();
         }
         else if (atLevelSelect)
         {

@@ -37,11 +37,16 @@ namespace UnityEngine
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (m.Name != method || m.GetParameters().Length != args.Length) continue;
-                    try { m.Invoke(target, args); }
-                    catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+                    Call(m, target, args);
                     return;
                 }
             }
+        }
+
+        internal static void Call(MethodInfo method, object target, object[] args)
+        {
+            try { method.Invoke(target, args); }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 
         internal static void Wake(MonoBehaviour b)

@@ -57,6 +57,9 @@ namespace UnityEngine
                 }
         }
 
+        // A listener set in the inspector, which Instantiate keeps for the copy.
+        public static void Listen(Events.UnityEventBase evt, Object target, string methodName) { evt.AddPersistent(target, methodName); }
+
         // Ends every scene object, including those kept across loads; assets stay.
         public static void Reset() { Engine.Reset(); }
     }

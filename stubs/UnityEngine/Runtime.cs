@@ -124,21 +124,65 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Events
 {
+    using System.Reflection;
+
     public delegate void UnityAction();
     public delegate void UnityAction<T>(T arg);
 
-    public class UnityEvent
+    // A listener set in the inspector: it is kept by Instantiate, pointing at the copy's objects.
+    [Serializable]
+    public class PersistentCall
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+        public Object target;
+        public string methodName;
     }
 
-    public class UnityEvent<T>
+    [Serializable]
+    public abstract class UnityEventBase
     {
-        readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
+        readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistent(Object target, string methodName)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        protected void InvokePersistent(object[] args)
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+                foreach (MethodInfo m in call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                    if (m.Name == call.methodName && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length))
+                    {
+                        Engine.Call(m, call.target, m.GetParameters().Length == 0 ? new object[0] : args);
+                        break;
+                    }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+
+        public void Invoke()
+        {
+            InvokePersistent(new object[0]);
+            foreach (UnityAction a in listeners.ToArray()) a();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T> : UnityEventBase
+    {
+        [NonSerialized] readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
         public void AddListener(UnityAction<T> call) { listeners.Add(call); }
-        public void Invoke(T arg) { foreach (UnityAction<T> a in listeners.ToArray()) a(arg); }
+
+        public void Invoke(T arg)
+        {
+            InvokePersistent(new object[] { arg });
+            foreach (UnityAction<T> a in listeners.ToArray()) a(arg);
+        }
     }
 }
 
@@ -168,12 +212,14 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Slider : Selectable
     {
+        [Serializable]
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue;
