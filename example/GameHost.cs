@@ -106,7 +106,7 @@ public class GameHost
     {
         SegmentDestroyer clip = SegmentDestroyer.Instance;
         GameObject ball = clip == null ? null : clip.currentBall;
-        if (ball == null || ball.transform.parent != null) { Say("no ball in flight"); return; }
+        if (ball == null || ball.transform.parent != null || clip.ballsAllGone) { Say("no ball in flight"); return; }
         string color = ball.GetComponent<BallCollision>().thisMatColorTag;
         Collider target = null;
         if (what == "match" || what == "miss")

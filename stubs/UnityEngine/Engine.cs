@@ -290,6 +290,9 @@ namespace UnityEngine
         internal static void Step(float seconds)
         {
             frame++;
+            // What the host's input destroyed goes first, as it would at the end of the frame
+            // that handled the input.
+            DestroyDue();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -321,10 +324,15 @@ namespace UnityEngine
                 Advance(r);
             }
 
-            foreach (Doomed d in doomed.ToArray())
-                if (d.due <= Time.time) { doomed.Remove(d); DestroyNow(d.target); }
+            DestroyDue();
             invokes.RemoveAll(t => t.owner.destroyed);
             Input.EndFrame();
+        }
+
+        static void DestroyDue()
+        {
+            foreach (Doomed d in doomed.ToArray())
+                if (d.due <= Time.time) { doomed.Remove(d); DestroyNow(d.target); }
         }
 
         internal static void Reset()
