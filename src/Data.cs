@@ -118,12 +118,12 @@ public static class Data
     // Second location where the object data is changed back into a more managable and accessible format //
     public static object StringToGameDataObj(string base64String)
     {
-        // This is outside the try, so text that is not valid base64 throws to the caller instead
-        // of falling back to a new GameData.
-        byte[] bytes = Convert.FromBase64String(base64String);
-
         try
         {
+            // Decoded inside the try, so text that is not valid base64 also falls back to a new
+            // GameData.
+            byte[] bytes = Convert.FromBase64String(base64String);
+
             using (var memStream = new MemoryStream(bytes, 0, bytes.Length))
             {
                 // The stream already wraps these bytes, so this write copies them onto themselves
