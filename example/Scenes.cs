@@ -243,9 +243,9 @@ public static class Scenes
         bc.minTossY = 2f;
         bc.maxTossY = 4f;
         bc.tossForceMultiplier = 5f;
-        bc.segmentDestroyDelay = 0.1f;
+        bc.segmentDestroyDelay = 0.05f;
         bc.timeTillDestroyAfterHit = 1f;
-        bc.autoCleanUpCountdownTime = 3f;
+        bc.autoCleanUpCountdownTime = 6f;
         Child(ball, "Sprite", typeof(SpriteRenderer));
         return ball;
     }

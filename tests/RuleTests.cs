@@ -116,7 +116,7 @@ public class RingRules
         p.StartLevelMode();
         SegmentDestroyer clip = SegmentDestroyer.Instance;
         GameObject first = clip.currentBall, second = clip.balls[1];
-        p.Do("click ShootButton", "wait 3.5");
+        p.Do("click ShootButton", "wait 6.5");
         Assert.Same(first, clip.balls.Last());
         Assert.Same(second, clip.currentBall);
         Assert.True(clip.canShoot);

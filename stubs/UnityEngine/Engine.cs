@@ -345,6 +345,7 @@ namespace UnityEngine
             toWake.Clear();
             pendingScene = null;
             activeScene = "";
+            Time.time = 0f;
             Time.timeScale = 1f;
             Input.EndFrame();
         }
