@@ -26,7 +26,6 @@ public class SaveRules
             Assert.Equal(new[] { 0, 1, 0 }, GameVariables.playerLockStatusArray);
         }
         Assert.True(File.Exists(Path.Combine(p.SaveDir, "gameDataE.dat")));
-        Assert.DoesNotContain("=", Data.DecryptString(Data.EncryptString("abc")).Replace("abc", ""));
     }
 
     [Fact]

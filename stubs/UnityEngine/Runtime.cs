@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None, Space, Escape }
+    public enum KeyCode { Space, Escape }
 
     public static class Input
     {
@@ -40,7 +40,7 @@ namespace UnityEngine
         internal static void EndFrame() { keysDown.Clear(); down = up = false; }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android }
 
     public static class Application
     {
