@@ -302,11 +302,12 @@ namespace UnityEngine
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            foreach (MonoBehaviour b in Live())
+            List<MonoBehaviour> live = Live();
+            foreach (MonoBehaviour b in live)
                 if (!b.started && Alive(b)) { b.started = true; Send(b, "Start"); }
-            foreach (MonoBehaviour b in Live())
+            foreach (MonoBehaviour b in live)
                 if (b.started && Alive(b)) Send(b, "FixedUpdate");
-            foreach (MonoBehaviour b in Live())
+            foreach (MonoBehaviour b in live)
                 if (b.started && Alive(b)) Send(b, "Update");
 
             foreach (Timed t in invokes.ToArray())
