@@ -326,7 +326,6 @@ namespace UnityEngine
             }
 
             DestroyDue();
-            invokes.RemoveAll(t => t.owner.destroyed);
             Input.EndFrame();
         }
 
