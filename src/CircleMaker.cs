@@ -127,7 +127,7 @@ public class CircleMaker : MonoBehaviour
     void GetSegmentCirclePoints()
     {
         float x, y;
-        float z = 0;
+        float z = centerTrans.position.z;
 
         float angle = 0f;
 
@@ -156,7 +156,7 @@ public class CircleMaker : MonoBehaviour
     public void GetOuterPoints()
     {
         float x, y;
-        float z = 0;
+        float z = centerTrans.position.z;
 
         float angle = 0f;
 
@@ -178,7 +178,7 @@ public class CircleMaker : MonoBehaviour
     public void GetInnerPoints()
     {
         float x, y;
-        float z = 0;
+        float z = centerTrans.position.z;
 
         float angle = 0f;
 
@@ -211,9 +211,9 @@ public class CircleMaker : MonoBehaviour
 
     public float SphericalDistance(Vector3 position1, Vector3 position2, float radius)
     {
-        // Angle between the two directions times radius, for example 90 degrees at radius 10 gives
-        // about 15.7.
-        float myAngle = Mathf.Acos(Vector3.Dot(position1.normalized, position2.normalized));
+        // Angle between the two directions from the ring centre times radius, for example 90
+        // degrees at radius 10 gives about 15.7.
+        float myAngle = Mathf.Acos(Vector3.Dot((position1 - centerTrans.position).normalized, (position2 - centerTrans.position).normalized));
         return myAngle * radius;
     }
     /// <summary>
@@ -343,6 +343,7 @@ public class CircleMaker : MonoBehaviour
     {
         GameObject ringGO = new GameObject();
         ringGO.name = "Ring_" + thisRingName;
+        ringGO.transform.position = centerTrans.position;
 
         for (int i = 0; i < finalRingPieces.Count; i++)
         {

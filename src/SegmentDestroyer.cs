@@ -76,9 +76,9 @@ public class SegmentDestroyer : MonoBehaviour
             // the clip.
             if (currentBall.transform.position.y < -1000 || currentBall.transform.position.y > 1000)
             {
-                // The ball's parent is reactivated before the return call, presumably because
-                // returning depends on that parent being active.
-                currentBall.transform.parent.gameObject.SetActive(true);
+                // The ball's clip is reactivated before the return call, presumably because
+                // returning depends on that clip being active.
+                currentBall.GetComponent<BallCollision>().ballClipParentObject.gameObject.SetActive(true);
                 currentBall.GetComponent<BallCollision>().ReturnBallToBallsClip();
             }
         }

@@ -65,6 +65,7 @@ public class StartupBootstrapAd : MonoBehaviour
     public void StartBootStrapAd()
     {
         // This counts the entries one by one, ending equal to localBootStrapAds.Length.
+        dictIndexForURLs = 0;
         for (int i = 0; i < localBootStrapAds.Length; i++)
         {
             dictIndexForURLs++;

@@ -258,6 +258,11 @@ public class JobTests
         Assert.True(ad.bootstrappingAdPanelChild.activeSelf);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(p.UI.titleMenuIsOpaque);
+        for (int i = 0; i < 4; i++)
+        {
+            ad.gameObject.SetActive(false);
+            ad.gameObject.SetActive(true);
+        }
         string page = ad.localBootStrapAds.First(a => a.appImageSprite == ad.mainAdImage.sprite).appStorePage;
         p.Do("click mainAdButton", "wait 1");
         Assert.Contains("[Application.OpenURL] " + page, p.Out.ToString());

@@ -120,6 +120,31 @@ public class RingRules
         Assert.Same(second, clip.currentBall);
         Assert.True(clip.canShoot);
         Assert.Same(clip.balls[0].transform.parent, first.transform.parent);
+
+        // A shot ball that leaves the play area is taken back into the clip it was shot from.
+        p.Do("click ShootButton");
+        GameObject lost = clip.currentBall;
+        lost.transform.position = new Vector3(0, 2000, 0);
+        clip.ReCaptureCurrentBall();
+        p.Do("wait 1");
+        Assert.Same(clip.balls[0].transform.parent, lost.transform.parent);
+        Assert.True(clip.canShoot);
+    }
+
+    [Fact]
+    public void ARingAwayFromTheOriginIsBuiltAndTurnedAboutItsOwnCentre()
+    {
+        using Play p = new Play();
+        p.Do("wait 1", "click playTMButton", "wait 1", "click levelModeStartButton", "wait 0.1");
+        CircleMaker maker = XGameController.Instance.circleMakers[0];
+        Vector3 centre = new Vector3(30, 0, 5);
+        maker.transform.position = centre;
+        p.Do("wait 4");
+        Vector3[] piece = maker.finalRingPieces[0].GetComponentInChildren<MeshFilter>().mesh.vertices;
+        float outerArc = 2f * (float)Math.PI * (maker.actualRadius + maker.circleHeight) / maker.numberOfSegments;
+        Assert.InRange(Vector3.Distance(piece[8], piece[9]), outerArc * 0.99f, outerArc * 1.01f);
+        Assert.All(piece, v => Assert.InRange(v.z, centre.z - maker.circleZDepth, centre.z + maker.circleZDepth));
+        Assert.Equal(centre, maker.circleMakersPublicRing.transform.position);
     }
 }
 
