@@ -94,7 +94,7 @@ public class BallCollision : MonoBehaviour
             // Stacks the ball one spawnHeightDifference under the last ball, for example last y 2
             // with difference 0.5 puts it at 1.5.
             currentBall.transform.localPosition = new Vector3(0, localYOfLastBallInList - SegmentDestroyer.Instance.spawnHeightDifference, 0);
-            currentBall.transform.rotation = Quaternion.Euler(currentBall.transform.rotation.x, 0f, 0f);
+            currentBall.transform.rotation = Quaternion.Euler(currentBall.transform.rotation.eulerAngles.x, 0f, 0f);
             currentBall.transform.localScale = new Vector3(1, 1, 1);
             currentBall.SetActive(true);
             SegmentDestroyer.Instance.UpdateCurrentBall();

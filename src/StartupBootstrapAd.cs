@@ -55,7 +55,9 @@ public class StartupBootstrapAd : MonoBehaviour
         }
         else
         {
+            mainAdButton.onClick.RemoveListener(GoToStorePage);
             mainAdButton.onClick.AddListener(GoToStorePage);
+            adXButton.onClick.RemoveListener(CloseAd);
             adXButton.onClick.AddListener(CloseAd);
 
             StartBootStrapAd();

@@ -155,8 +155,8 @@ public class XGameController : MonoBehaviour
     {
       // Calls show_Inter_Ad on the current Android activity through JNI. This needs the Android
       // runtime, so it runs only when Service.UnityEditor is false.
-      AndroidJavaClass javaOBJ = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-      AndroidJavaObject activity = javaOBJ.GetStatic<AndroidJavaObject>("currentActivity");
+      using AndroidJavaClass javaOBJ = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+      using AndroidJavaObject activity = javaOBJ.GetStatic<AndroidJavaObject>("currentActivity");
       activity.Call("show_Inter_Ad");
     }
     if (!isEndlessMode)
@@ -768,7 +768,7 @@ public class XGameController : MonoBehaviour
     }
   }
 
-  void FixedUpdate()
+  void LateUpdate()
   {
     // Skip level down here -- DEBUG:
     if (Input.GetKeyDown(KeyCode.Space))

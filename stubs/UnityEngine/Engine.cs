@@ -306,8 +306,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live)
                 if (!b.started && Alive(b)) { b.started = true; Send(b, "Start"); }
             foreach (MonoBehaviour b in live)
-                if (b.started && Alive(b)) Send(b, "FixedUpdate");
-            foreach (MonoBehaviour b in live)
                 if (b.started && Alive(b)) Send(b, "Update");
 
             foreach (Timed t in invokes.ToArray())
@@ -324,6 +322,8 @@ namespace UnityEngine
                 if (r.owner.destroyed || !r.owner.gameObject.activeInHierarchy) { routines.Remove(r); continue; }
                 Advance(r);
             }
+            foreach (MonoBehaviour b in live)
+                if (b.started && Alive(b)) Send(b, "LateUpdate");
 
             DestroyDue();
             Input.EndFrame();

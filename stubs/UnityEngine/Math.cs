@@ -72,6 +72,18 @@ namespace UnityEngine
             return AxisAngle(Vector3.up, y) * AxisAngle(Vector3.right, x) * AxisAngle(Vector3.forward, z);
         }
 
+        // The angles Euler would take to give this rotation, each in 0..360.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float ex = (float)Math.Asin(Mathf.Clamp(2f * (w * x - y * z), -1f, 1f));
+                float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
+                float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
+                return new Vector3((ex / Mathf.Deg2Rad + 360f) % 360f, (ey / Mathf.Deg2Rad + 360f) % 360f, (ez / Mathf.Deg2Rad + 360f) % 360f);
+            }
+        }
+
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)

@@ -72,7 +72,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         readonly string description;
         public AndroidJavaObject(string description) { this.description = description; }
@@ -87,6 +87,8 @@ namespace UnityEngine
         {
             Console.WriteLine("[Android] " + description + "." + methodName + "(" + string.Join(", ", args) + ")");
         }
+
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -164,6 +166,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
         public void Invoke()
         {
