@@ -226,6 +226,8 @@ public class BallCollision : MonoBehaviour
     {
         XGameController.Instance.gameIsRunning = false;
         XGameController.Instance.gameStatusReported = true;
+        // The auto clean-up would deactivate the ball and stop the teardown below.
+        stopBallAutoCleanUp = true;
 
         if (this != null)
         {

@@ -234,6 +234,7 @@ public class XGameController : MonoBehaviour
           // Saved progress past the last preset wraps to level 0. For example, 20 presets and
           // level 20 gives level 0.
           GameVariables.playersCurrentLevel = 0;
+          levelNumberDisplay.text = S(GameVariables.playersCurrentLevel + 1);
           Data.Save();
           ApplyRoundSettings(levelSettingsArray[GameVariables.playersCurrentLevel]);
         }

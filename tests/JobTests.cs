@@ -56,6 +56,9 @@ public class JobTests
         p.Do("click retryAndNextGOPButton", "wait 4");
         Assert.Equal("2", XGameController.Instance.levelNumberDisplay.text);
         Assert.Equal(5, p.PiecesLeft);
+        // A ball that reaches the centre late in its flight still ends the round.
+        p.Do("click ShootButton", "wait 5.5", "hit center", "wait 5");
+        Assert.Equal("失败!", p.UI.levelStatusTextGOP.text);
     }
 
     [Fact]

@@ -169,6 +169,7 @@ public class OutcomeRules
         p.StartLevelMode();
         Assert.Equal(0, p.Saved().pCurLevel);
         Assert.Equal(2, p.PiecesLeft);
+        Assert.Equal("1", XGameController.Instance.levelNumberDisplay.text);
     }
 
     [Fact]
