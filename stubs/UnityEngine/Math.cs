@@ -77,12 +77,14 @@ namespace UnityEngine
         {
             get
             {
-                float ex = (float)Math.Asin(Mathf.Clamp(2f * (w * x - y * z), -1f, 1f));
-                float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
-                float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
-                return new Vector3((ex / Mathf.Deg2Rad + 360f) % 360f, (ey / Mathf.Deg2Rad + 360f) % 360f, (ez / Mathf.Deg2Rad + 360f) % 360f);
+                return new Vector3(
+                    Degrees(Math.Asin(Mathf.Clamp(2f * (w * x - y * z), -1f, 1f))),
+                    Degrees(Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y))),
+                    Degrees(Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z))));
             }
         }
+
+        static float Degrees(double radians) { return ((float)radians / Mathf.Deg2Rad + 360f) % 360f; }
 
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
