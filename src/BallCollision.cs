@@ -273,8 +273,7 @@ public class BallCollision : MonoBehaviour
     }
     public IEnumerator MoveBallBack()
     {
-        Vector3 currentPos = new Vector3();
-        currentPos = thisRB.transform.localPosition;
+        Vector3 currentPos = thisRB.transform.localPosition;
         var newPos = new Vector3(0, thisBallsLocalYInClip, 0);
         float duration = .75f;
         
@@ -283,7 +282,7 @@ public class BallCollision : MonoBehaviour
         for( float i = 0; i < duration; i+= Time.deltaTime)
         {
             if(thisRB != null)
-            thisRB.transform.localPosition = (Vector3.Lerp(currentPos, newPos, i / duration));
+            thisRB.transform.localPosition = Vector3.Lerp(currentPos, newPos, i / duration);
             yield return null;
         }
         //reached destination before coroutine completes:

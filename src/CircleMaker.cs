@@ -142,9 +142,7 @@ public class CircleMaker : MonoBehaviour
             segmentPointData.name += i.ToString();
             segmentPointData.segmentCenterPos = new Vector3(x, y, z);
 
-            Vector3 vec = new Vector3();
-            vec = (segmentPointData.segmentCenterPos - centerTrans.position);
-            segmentPointData.pointingVector = vec;
+            segmentPointData.pointingVector = segmentPointData.segmentCenterPos - centerTrans.position;
             
             segmentPointData.segmentNumber = i;
 

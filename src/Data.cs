@@ -26,10 +26,8 @@ public static class Data
     /// </summary>
     public static void Save()
     {
-        string savedDataObject = null; // the string that will be saved and stored on user device //
-
-        // the following string is the string we will return which holds our serialized object data // 
-        savedDataObject = GameDataObjToString(new GameData
+        // the string that will be saved and stored on user device, which holds our serialized object data //
+        string savedDataObject = GameDataObjToString(new GameData
         {
             // this is the area that you pass the data from your globalvariables script to your game data object//
             pCurLevel = GameVariables.playersCurrentLevel,
@@ -142,8 +140,7 @@ public static class Data
             // Any failure, including a type the binder rejects, returns a new GameData. Load then
             // resets every restored variable instead of throwing.
             Debug.Log("There was an issue during serialization/de-serialization.. its possible the data structure has changed.  Report this issue, please."); 
-            GameData skd = new GameData();
-            return skd;
+            return new GameData();
         }
         
     }

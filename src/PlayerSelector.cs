@@ -72,7 +72,7 @@ public class PlayerSelector : MonoBehaviour {
 
 		for (var i = 0; i < totalNumberOfPlayers; i++)
 		{
-			GameObject go = Instantiate(playerSlotTemplate, transform.position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(playerSlotTemplate, transform.position, Quaternion.identity);
 			go.transform.SetParent(templateSpawnLoc.transform.parent, false);
 			go.transform.position = templateSpawnLoc.position;
 			// Each slot is placed at the spawn point before the point moves on, so slot i sits at
@@ -92,11 +92,10 @@ public class PlayerSelector : MonoBehaviour {
 			CheckForLockStatus(i, ref pSlot);
 		}
 
-		int[] localLockStateLIst = lockStateList.ToArray();
 		// The loaded array is replaced by one with exactly one entry per sprite and saved at once.
 		// For example, a saved array of length 3 with 5 sprites becomes length 5, with players 3
 		// and 4 locked.
-		GameVariables.playerLockStatusArray = localLockStateLIst;
+		GameVariables.playerLockStatusArray = lockStateList.ToArray();
 
 		Data.Save();
 

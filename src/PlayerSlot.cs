@@ -33,17 +33,13 @@ public class PlayerSlot : MonoBehaviour
     {
         if (delay > 0) { yield return new WaitForSeconds(delay); }
 
-        Vector3 startScale = new Vector3();
-        Vector3 newScale = new Vector3();
-
-        startScale = transform.localScale;
+        Vector3 startScale = transform.localScale;
 
         // t goes from 0 to 1 over aTime seconds (0.2 here). The loop can end short of 1, so the
         // final scale is set after it.
         for (float t = 0; t < 1; t += Time.deltaTime / aTime)
         {
-            newScale = Vector3.Lerp(startScale, endScale, t);
-            transform.localScale = newScale;
+            transform.localScale = Vector3.Lerp(startScale, endScale, t);
             yield return null;
         }
 

@@ -291,10 +291,9 @@ public class SegmentDestroyer : MonoBehaviour
 
     public IEnumerator MoveClipUp()
     {
-        Vector3 currentPos = new Vector3();
         // The position is read before the null check below, so a missing clip throws here and not
         // inside the check.
-        currentPos = globalClipGOVar.transform.position;
+        Vector3 currentPos = globalClipGOVar.transform.position;
         Vector3 newPos = new Vector3(0, globalClipGOVar.transform.position.y + spawnHeightDifference, 0);
         float duration = .2f;
 
@@ -311,8 +310,7 @@ public class SegmentDestroyer : MonoBehaviour
 
     public IEnumerator IncreaseBallScale()
     {
-        Vector3 currentScale = new Vector3();
-        currentScale = currentBall.transform.localScale;
+        Vector3 currentScale = currentBall.transform.localScale;
         Vector3 newScale = activeBallScale;
         float duration = .2f;
 
@@ -329,8 +327,7 @@ public class SegmentDestroyer : MonoBehaviour
 
     public IEnumerator DecreaseBallScale()
     {
-        Vector3 currentScale = new Vector3();
-        currentScale = currentBall.transform.localScale;
+        Vector3 currentScale = currentBall.transform.localScale;
         // Shrinks back to unit scale, the prefab's starting size, over 0.75 s.
         Vector3 newScale = new Vector3(1, 1, 1);
         float duration = .75f;

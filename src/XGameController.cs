@@ -347,11 +347,8 @@ public class XGameController : MonoBehaviour
   {
     // Complete randomness
     int tempRandomIndex = UnityEngine.Random.Range(0, _remainingNums.Count);
-    // Generate a number between the ranges left in the list
-    int tempRandNum = 0;
-
     // Pool values are unique, so removing by value removes exactly the drawn entry.
-    tempRandNum = _remainingNums[tempRandomIndex];
+    int tempRandNum = _remainingNums[tempRandomIndex];
     _remainingNums.Remove(tempRandNum);
 
     return tempRandNum;

@@ -275,8 +275,7 @@ public class XUIManager : MonoBehaviour
 
     public void UpdateRoundsPlayedText()
     {
-		string tempPlayerRoundsText = "Total Rounds Played : " + GameVariables.totalRoundsPlayed.ToString();
-        titleMenuRoundsPlayedText.text = tempPlayerRoundsText;
+        titleMenuRoundsPlayedText.text = "Total Rounds Played : " + GameVariables.totalRoundsPlayed.ToString();
     }
 
 	void SlowUpdate()															// This is a must have as sliders need to constantly
