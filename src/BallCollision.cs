@@ -95,7 +95,7 @@ public class BallCollision : MonoBehaviour
             // with difference 0.5 puts it at 1.5.
             currentBall.transform.localPosition = new Vector3(0, localYOfLastBallInList - SegmentDestroyer.Instance.spawnHeightDifference, 0);
             currentBall.transform.rotation = Quaternion.Euler(currentBall.transform.rotation.eulerAngles.x, 0f, 0f);
-            currentBall.transform.localScale = new Vector3(1, 1, 1);
+            currentBall.transform.localScale = Vector3.one;
             currentBall.SetActive(true);
             SegmentDestroyer.Instance.UpdateCurrentBall();
             SegmentDestroyer.Instance.canShoot = true;
@@ -349,7 +349,7 @@ public class BallCollision : MonoBehaviour
         }
 
         // Velocity is cleared first so the impulse alone sets the toss direction.
-        thisRB.velocity = new Vector3(0, 0, 0);
+        thisRB.velocity = Vector3.zero;
 
         fallSide.x = sideForce;
 

@@ -284,7 +284,7 @@ public class PlayerSelector : MonoBehaviour {
 		// localLastViewedPlayer starts at 0, matching the first player scaled in Start.
 		if (localLastViewedPlayer != localCurrentViewedPlayer)
 		{			
-		pSlotsList[localLastViewedPlayer].StartScale(new Vector3(1, 1, 1));
+		pSlotsList[localLastViewedPlayer].StartScale(Vector3.one);
 		localLastViewedPlayer = localCurrentViewedPlayer;
 		pSlotsList[localLastViewedPlayer].StartScale(new Vector3(1.5f, 1.5f, 1.5f));
 		}

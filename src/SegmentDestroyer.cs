@@ -149,7 +149,7 @@ public class SegmentDestroyer : MonoBehaviour
             rigidBallBody.useGravity = true;
             rigidBallBody.interpolation = RigidbodyInterpolation.Interpolate;
 
-            Vector3 shootDirection = new Vector3(0, 1, 0);
+            Vector3 shootDirection = Vector3.up;
             rigidBallBody.AddForce(shootDirection * shootForce, ForceMode.Impulse);
         }
 
@@ -329,7 +329,7 @@ public class SegmentDestroyer : MonoBehaviour
     {
         Vector3 currentScale = currentBall.transform.localScale;
         // Shrinks back to unit scale, the prefab's starting size, over 0.75 s.
-        Vector3 newScale = new Vector3(1, 1, 1);
+        Vector3 newScale = Vector3.one;
         float duration = .75f;
 
         if (currentBall != null)
