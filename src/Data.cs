@@ -84,17 +84,17 @@ public static class Data
         }
 
         // encrypt our data using DES
-        var d3 = new DESCryptoServiceProvider();
+        var des = new DESCryptoServiceProvider();
 
         // create a stream to save our encrypting memory into
-        var msE = new System.IO.MemoryStream();
+        var encryptMemoryStream = new System.IO.MemoryStream();
 
         // create a crypto stream to save our encrypted data as we pass through the stream
-        CryptoStream c = new CryptoStream(msE, d3.CreateEncryptor(playerBytes, playerBytes),
+        CryptoStream encryptStream = new CryptoStream(encryptMemoryStream, des.CreateEncryptor(playerBytes, playerBytes),
             System.Security.Cryptography.CryptoStreamMode.Write);
 
         // create our stream writer with the cryptostream used to write our data
-        StreamWriter outStreamE = new System.IO.StreamWriter(c);
+        StreamWriter outStreamE = new System.IO.StreamWriter(encryptStream);
 
         // write our serialized data string HERE as encrypted data //
         outStreamE.Write(fromSerializer);
@@ -103,13 +103,13 @@ public static class Data
         outStreamE.Flush();
         // FlushFinalBlock writes the last padded block; without it the output is cut short and
         // cannot be decrypted. The writer is flushed first so every character reaches the crypto
-        // stream. Only msE.Length bytes are encoded, because GetBuffer can return unused capacity
-        // past the data.
-        c.FlushFinalBlock();
+        // stream. Only encryptMemoryStream.Length bytes are encoded, because GetBuffer can return
+        // unused capacity past the data.
+        encryptStream.FlushFinalBlock();
         outStreamE.Flush();
 
         // return the base64 string of our serialized object AS an ENCRYPTED object
-        return Convert.ToBase64String(msE.GetBuffer(), 0, (int)msE.Length);
+        return Convert.ToBase64String(encryptMemoryStream.GetBuffer(), 0, (int)encryptMemoryStream.Length);
     }
 
 
@@ -157,14 +157,14 @@ public static class Data
 
         // The key and IV must be the same bytes EncryptString used, or existing encrypted saves
         // cannot be read.
-        var d3 = new DESCryptoServiceProvider();
+        var des = new DESCryptoServiceProvider();
 
         var decryptMemoryStream = new System.IO.MemoryStream(Convert.FromBase64String(fromDiskCrypted));
 
-        CryptoStream d = new CryptoStream(decryptMemoryStream, d3.CreateDecryptor(playerBytes, playerBytes),
+        CryptoStream decryptStream = new CryptoStream(decryptMemoryStream, des.CreateDecryptor(playerBytes, playerBytes),
             System.Security.Cryptography.CryptoStreamMode.Read);
 
-        StreamReader sr = new System.IO.StreamReader(d);
+        StreamReader sr = new System.IO.StreamReader(decryptStream);
         // Returns the base64 text that StringToGameDataObj expects.
         return sr.ReadToEnd();
     }

@@ -187,7 +187,7 @@ public class SegmentDestroyer : MonoBehaviour
     {
         // The colour at one random index is given to the gem; with an empty colour list no balls
         // are made and balls[0] below throws.
-        int i = UnityEngine.Random.Range(0, playerColors.Count);
+        int gemBallIndex = UnityEngine.Random.Range(0, playerColors.Count);
         for (int a = 0; a < playerColors.Count; a++)
         {
             GameObject thisBall = Instantiate(ballPrefab, ballStartPos, Quaternion.identity);
@@ -198,7 +198,7 @@ public class SegmentDestroyer : MonoBehaviour
             BallCollision thisBallCollision = thisBall.GetComponent<BallCollision>();
             thisBallCollision.thisMatColorTag = myMat.name;
 
-            if (a == i)
+            if (a == gemBallIndex)
             {
                 rGem.materialForColor = myMat;
                 rGem.colliderTag = myMat.name;
@@ -225,15 +225,15 @@ public class SegmentDestroyer : MonoBehaviour
     public void AddBallsToClip()
     {
         // A fresh parent is created on each call; globalClipGOVar keeps only the newest one.
-        GameObject BallsParent = new GameObject();
-        BallsParent.name = "BallsClip";
+        GameObject ballsParent = new GameObject();
+        ballsParent.name = "BallsClip";
 
         for (int i = 0; i < balls.Count; i++)
         {
-            balls[i].transform.SetParent(BallsParent.transform);
-            balls[i].GetComponent<BallCollision>().ballClipParentObject = BallsParent.transform;
+            balls[i].transform.SetParent(ballsParent.transform);
+            balls[i].GetComponent<BallCollision>().ballClipParentObject = ballsParent.transform;
         }
-        globalClipGOVar = BallsParent;
+        globalClipGOVar = ballsParent;
     }
 
     public void InitBallClip()

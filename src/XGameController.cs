@@ -66,17 +66,17 @@ public class XGameController : MonoBehaviour
       if (!GameVariables.gameStartedFromLevelSelection) 
       {
         // The display is one-based, so stored level 0 shows as 1.
-        levelNumberDisplay.text = S(GameVariables.playersCurrentLevel + 1);
+        levelNumberDisplay.text = ToText(GameVariables.playersCurrentLevel + 1);
       }
       else
       {
-        levelNumberDisplay.text = S(GameVariables.playersSelectedLevel + 1);
+        levelNumberDisplay.text = ToText(GameVariables.playersSelectedLevel + 1);
       }
     } 
     else
     {
       // Endless mode shows the running hit count instead of a level number.
-      levelNumberDisplay.text = S(GameVariables.playerHitCount);
+      levelNumberDisplay.text = ToText(GameVariables.playerHitCount);
     }
 
     curtainControllerScript = curtainControllerGO.GetComponent<CurtainController>();
@@ -91,7 +91,7 @@ public class XGameController : MonoBehaviour
     {
       // Hits are counted only in endless mode.
       GameVariables.playerHitCount++;
-      levelNumberDisplay.text = S(GameVariables.playerHitCount);
+      levelNumberDisplay.text = ToText(GameVariables.playerHitCount);
     }
   }
 
@@ -106,17 +106,17 @@ public class XGameController : MonoBehaviour
     // registered, or index 0 is out of range.
     int tempRingRandom = UnityEngine.Random.Range(0, RingAwarenessController.Instance.rotationScriptsForRings.Count);
     // Four equally likely changes: gradual direction change, slowdown, instant flip, or speedup.
-    int tempRandomDirection = UnityEngine.Random.Range(0, 4);
+    int tempRandomChange = UnityEngine.Random.Range(0, 4);
 
-    if (tempRandomDirection == 0)
+    if (tempRandomChange == 0)
     {
       RingAwarenessController.Instance.rotationScriptsForRings[tempRingRandom].GraduallyChangeDir();
     }
-    else if (tempRandomDirection == 1)
+    else if (tempRandomChange == 1)
     {
       RingAwarenessController.Instance.rotationScriptsForRings[tempRingRandom].GraduallyDecreaseSpeed();
     }
-    else if (tempRandomDirection == 2)
+    else if (tempRandomChange == 2)
     {
       RingAwarenessController.Instance.rotationScriptsForRings[tempRingRandom].ImmediatleyChangeDirection();
     }
@@ -127,7 +127,7 @@ public class XGameController : MonoBehaviour
 
   }
 
-  private string S(int numToString)
+  private string ToText(int numToString)
   {
     return numToString.ToString();
   }
@@ -155,8 +155,8 @@ public class XGameController : MonoBehaviour
     {
       // Calls show_Inter_Ad on the current Android activity through JNI. This needs the Android
       // runtime, so it runs only when Service.UnityEditor is false.
-      using AndroidJavaClass javaOBJ = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-      using AndroidJavaObject activity = javaOBJ.GetStatic<AndroidJavaObject>("currentActivity");
+      using AndroidJavaClass unityPlayerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+      using AndroidJavaObject activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
       activity.Call("show_Inter_Ad");
     }
     if (!isEndlessMode)
@@ -234,7 +234,7 @@ public class XGameController : MonoBehaviour
           // Saved progress past the last preset wraps to level 0. For example, 20 presets and
           // level 20 gives level 0.
           GameVariables.playersCurrentLevel = 0;
-          levelNumberDisplay.text = S(GameVariables.playersCurrentLevel + 1);
+          levelNumberDisplay.text = ToText(GameVariables.playersCurrentLevel + 1);
           Data.Save();
           ApplyRoundSettings(levelSettingsArray[GameVariables.playersCurrentLevel]);
         }
@@ -657,7 +657,7 @@ public class XGameController : MonoBehaviour
 
   void WonGOPSettingsUpdate()
   {
-    XUIManager.Instance.levelNumberTextGOP.text = "关卡 " + S(GameVariables.playersCurrentLevel + 1);
+    XUIManager.Instance.levelNumberTextGOP.text = "关卡 " + ToText(GameVariables.playersCurrentLevel + 1);
     XUIManager.Instance.levelStatusTextGOP.text = "胜利!";
     XUIManager.Instance.ChangeGOPPanelButtonToNext();
     XUIManager.Instance.ChangeCollectedGemStatus();
@@ -665,7 +665,7 @@ public class XGameController : MonoBehaviour
 
   void LostGOPSettingsUpdate()
   {
-    XUIManager.Instance.levelNumberTextGOP.text = "关卡 " + S(GameVariables.playersCurrentLevel + 1);
+    XUIManager.Instance.levelNumberTextGOP.text = "关卡 " + ToText(GameVariables.playersCurrentLevel + 1);
     XUIManager.Instance.levelStatusTextGOP.text = "失败!";
     XUIManager.Instance.ChangeGOPPanelButtonToRetry();
     // A loss drops the gem before the status icon refreshes, so it is never counted.
@@ -715,8 +715,8 @@ public class XGameController : MonoBehaviour
     {
       // Score texts are written before ResetLivesAndHits runs 1 s later, so they show this run's
       // totals.
-      XUIManager.Instance.levelNumberTextGOP.text = "分数 " + S(GameVariables.playerHitCount);
-      XUIManager.Instance.highestScoreGOP.text = "最高分数 " + S(GameVariables.playerHighestHitCount);
+      XUIManager.Instance.levelNumberTextGOP.text = "分数 " + ToText(GameVariables.playerHitCount);
+      XUIManager.Instance.highestScoreGOP.text = "最高分数 " + ToText(GameVariables.playerHighestHitCount);
       XUIManager.Instance.levelStatusTextGOP.text = string.Empty; // removes losing text.
       XUIManager.Instance.ChangeGOPPanelButtonToRetry();
       // Close the lives panel and reset the variables 
