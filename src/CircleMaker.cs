@@ -133,7 +133,7 @@ public class CircleMaker : MonoBehaviour
 
         // Angles start at the top, since sin gives x and cos gives y, and step clockwise by
         // 360/numberOfSegments, for example 9 degrees for 40 segments.
-        for (int i = 0; i < (numberOfSegments); i++)
+        for (int i = 0; i < numberOfSegments; i++)
         {
             x = Mathf.Sin(Mathf.Deg2Rad * angle) * actualRadius + centerTrans.position.x;
             y = Mathf.Cos(Mathf.Deg2Rad * angle) * actualRadius + centerTrans.position.y;
@@ -148,7 +148,7 @@ public class CircleMaker : MonoBehaviour
 
             segmentPointDataList.Add(segmentPointData);
 
-            angle += (360f / (numberOfSegments));
+            angle += 360f / numberOfSegments;
         }
     }
     public void GetOuterPoints()
@@ -158,7 +158,7 @@ public class CircleMaker : MonoBehaviour
 
         float angle = 0f;
 
-        for (int i = 0; i < (numberOfSegments); i++)
+        for (int i = 0; i < numberOfSegments; i++)
         {
             x = Mathf.Sin(Mathf.Deg2Rad * angle) * outerCircleRadius + centerTrans.position.x;
             y = Mathf.Cos(Mathf.Deg2Rad * angle) * outerCircleRadius + centerTrans.position.y;
@@ -170,7 +170,7 @@ public class CircleMaker : MonoBehaviour
 
             outerPointDataList.Add(outerPointData);
 
-            angle += (360f / (numberOfSegments));
+            angle += 360f / numberOfSegments;
         }
     }
     public void GetInnerPoints()
@@ -180,7 +180,7 @@ public class CircleMaker : MonoBehaviour
 
         float angle = 0f;
 
-        for (int i = 0; i < (numberOfSegments); i++)
+        for (int i = 0; i < numberOfSegments; i++)
         {
             x = Mathf.Sin(Mathf.Deg2Rad * angle) * innerCircleRadius + centerTrans.position.x;
             y = Mathf.Cos(Mathf.Deg2Rad * angle) * innerCircleRadius + centerTrans.position.y;
@@ -192,7 +192,7 @@ public class CircleMaker : MonoBehaviour
 
             innerPointDataList.Add(innerPointData);
 
-            angle += (360f / (numberOfSegments));
+            angle += 360f / numberOfSegments;
         }
     }
     public void GetSegmentXAxisDistances()
@@ -237,7 +237,7 @@ public class CircleMaker : MonoBehaviour
             }
             else
             {
-                float newLength = (distanceBetweenSegmentPoints * simpleShapeSizeMulti);
+                float newLength = distanceBetweenSegmentPoints * simpleShapeSizeMulti;
                 cr.shape_X_Btm = newLength;
                 cr.shape_X_Top = newLength;
             }

@@ -263,7 +263,7 @@ public class PlayerSelector : MonoBehaviour {
 		purchaseWindowTitleText.text = "宝石余额不足!";
 		purchaseWindowMessageText.text = "去努力赚取你的宝石，加油!";
 		// Shows the shortfall: with 4 gems and a cost of 10, this reads "+6".
-		purchaseWindowAmtText.text = "+" + (-(GameVariables.playerHighestGemScore - cost)).ToString(); 
+		purchaseWindowAmtText.text = "+" + (cost - GameVariables.playerHighestGemScore).ToString(); 
 	}
 
 	public void ClosePurchaseWindow()
