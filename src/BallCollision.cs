@@ -167,7 +167,6 @@ public class BallCollision : MonoBehaviour
             else
             {
                 RingAwarenessController.Instance.allSegmentGroupPieces.Remove(col.transform.parent.gameObject);
-                stopBallAutoCleanUp = true;
                 StartGameOverSequence();
             }
         }
